@@ -28,6 +28,10 @@ namespace Syrofen.Calculations.Segmentation.ResultsReader {
       #region Methods
 
       public void Open(string filename) {
+         if (m_storageManager != null) {
+            m_storageManager.Close();
+         }
+         m_SegmentationSystemRecord = null;
          m_filename = filename;
          // The file is opened for reading before the storage manager wraps it, and the system
          // record reader is registered with that manager before anything is read.
@@ -319,8 +323,7 @@ namespace Syrofen.Calculations.Segmentation.ResultsReader {
       #region Private Functions
 
       /// <summary>
-      /// The system record is read once and cached; later calls reuse it until the reader is
-      /// dropped.
+      /// The system record is read once and cached; later calls reuse it until the next Open.
       /// </summary>
       SegmentationSystemRecord GetSystemRecord() {
          if (m_SegmentationSystemRecord == null) {

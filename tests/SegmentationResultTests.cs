@@ -29,6 +29,11 @@ namespace Syrofen.Calculations.Segmentation.ResultsReader.Tests {
          Assert.Equal(500.5, reader.GetMaximumSegmentLength());
          Assert.True(reader.GetConsiderValves());
          Assert.Equal(2.0, reader.GetNumberOfSegments());
+
+         SegmentationSystemRecord other = BuildSystemRecord();
+         other.CriticalStudyType = 5;
+         reader.Open(WritePlainResults(other));
+         Assert.Equal(5, reader.GetStudyType());
          reader.Close();
       }
 
