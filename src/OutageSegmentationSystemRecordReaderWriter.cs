@@ -26,8 +26,7 @@ namespace Syrofen.Calculations.Segmentation.ResultsReader {
       /// class's.
       /// </summary>
       protected override SegmentationSegmentRecord ReadSegmentRecord(IStorageBinaryReadStream aBinaryReadStream, int aiVersion) {
-         SegmentationSegmentRecord segmentationSegmentRecord = base.ReadSegmentRecord(aBinaryReadStream, aiVersion);
-         return segmentationSegmentRecord;
+         return base.ReadSegmentRecord(aBinaryReadStream, aiVersion);
       }
    }
 }

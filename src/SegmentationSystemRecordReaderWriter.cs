@@ -243,11 +243,9 @@ namespace Syrofen.Calculations.Segmentation.ResultsReader
          int count = SegmentationSegmentRecords.Length;
          aBinaryWriteStream.Write(count);
 
-         SegmentationSegmentRecord s = null;
          for (int segRecId = 0; segRecId < count; segRecId++)
          {
-            s = SegmentationSegmentRecords[segRecId];
-            this.WriteSegmentRecord(aBinaryWriteStream, s);
+            WriteSegmentRecord(aBinaryWriteStream, SegmentationSegmentRecords[segRecId]);
          }
       }
 
@@ -317,7 +315,6 @@ namespace Syrofen.Calculations.Segmentation.ResultsReader
             return;
          }
 
-         SegmentationPartialPipeRecord partialPipeRecord = null;
          SegmentationPartialPipeRecord[] partialPipeRecords;
          if (isOutage)
          {
@@ -330,8 +327,7 @@ namespace Syrofen.Calculations.Segmentation.ResultsReader
 
          for (int i = 0; i < count; i++)
          {
-            partialPipeRecord = partialPipeRecords[i];
-            WritePartialPipeRecord(aBinaryWriteStream, partialPipeRecord);
+            WritePartialPipeRecord(aBinaryWriteStream, partialPipeRecords[i]);
          }
       }
 
@@ -374,11 +370,9 @@ namespace Syrofen.Calculations.Segmentation.ResultsReader
             HmIDCollection elementHmIDCollection
                = new HmIDCollection(countOfElements);
 
-            int elementId = 0;
             for (int i = 0; i < countOfElements; i++)
             {
-               elementId = aBinaryReadStream.ReadInt();
-               elementHmIDCollection.Add(elementId);
+               elementHmIDCollection.Add(aBinaryReadStream.ReadInt());
             }
 
             return elementHmIDCollection;
@@ -395,7 +389,7 @@ namespace Syrofen.Calculations.Segmentation.ResultsReader
          if (elementHmIDCollection != null && elementHmIDCollection.Count > 0)
          {
             HmIDCollection.IHmIDCollectionEnumerator hmIDCollectionEnumerator = elementHmIDCollection.GetEnumerator();
-            while(hmIDCollectionEnumerator.MoveNext()==true)
+            while (hmIDCollectionEnumerator.MoveNext())
             {
                aBinaryWriteStream.Write(hmIDCollectionEnumerator.Current);
             }
