@@ -178,7 +178,7 @@ namespace Syrofen.Calculations.Segmentation.ResultsReader {
       /// </summary>
       public IDictionary GetOutageNodesInSegment(HmIDCollection segmentIds) {
          HmIDCollection.IHmIDCollectionEnumerator e = segmentIds.GetEnumerator();
-         IDictionary nodesInSegment = new Hashtable(1);
+         IDictionary outageNodesInSegment = new Hashtable(1);
          int numberOfOutageNodes = 0;
          IDictionaryEnumerator dictEnumerator = GetNumberOfOutageNodesInSegment(segmentIds).GetEnumerator();
          dictEnumerator.MoveNext();
@@ -187,8 +187,8 @@ namespace Syrofen.Calculations.Segmentation.ResultsReader {
          while (e.MoveNext()) {
             outageNodes.AddRange(GetOutageNodesInSegment(e.Current));
          }
-         nodesInSegment.Add(0, outageNodes);
-         return nodesInSegment;
+         outageNodesInSegment.Add(0, outageNodes);
+         return outageNodesInSegment;
       }
 
       public int GetNumberOfClosableNodesInSegment(int segmentId) {
