@@ -18,7 +18,7 @@ namespace Syrofen.Calculations.Segmentation.ResultsReader.Tests {
          Directory.Delete(m_folder, true);
       }
 
-      #region Jobs
+      #region Results written and read back
 
       [Fact]
       public void WrittenResultsFile_ReadsBackStudyWideValues() {
